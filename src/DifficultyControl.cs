@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class DifficultyControl : MonoBehaviour
+{
+
+    private void DifficultyChange()
+    {
+        var BallsPosition = GameObject.FindGameObjectsWithTag("Trash");
+        foreach (var BallPosition in BallsPosition)
+        {
+            // Score / 50 is integer division, so weight rises in steps: score 120 gives 2 * -2.5 -
+            // 2.5 = -7.5.
+            BallPosition.GetComponent<ConstantForce>().force = new Vector3(0, ScoreHolder.Score / 50 * -2.5f - 2.5f, 0);
+        }
+        // Score 120 gives side force 45 and base force 90.
+        GetComponent<FanForce>().SideFanForce = ScoreHolder.Score / 50 * 5 + 35;
+        GetComponent<FanForce>().BaseFanForce = ScoreHolder.Score / 50 * 10 + 70;
+    }
+
+    void Start()
+    {
+        // Difficulty is applied every 3 seconds, so balls spawned since the last update keep their
+        // prefab force until then.
+        InvokeRepeating("DifficultyChange", 0, 3);
+    }
+}
