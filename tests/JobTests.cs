@@ -106,16 +106,22 @@ public class JobTests
     [Fact]
     public void DroppedBallFallsFromTheDoors()
     {
-        Dropper.DropColorBall();
-        var ball = Assert.Single(Balls());
-        Assert.Equal(Get<Renderer>(ball.name + "Basket").material.color, ball.GetComponent<Renderer>().material.color);
-        Assert.Equal(10, ball.transform.position.y);
-        Assert.InRange(ball.transform.position.x, -3, 3);
-        Assert.Same(Dropper.Container, ball.transform.parent);
+        for (var drop = 0; drop < 30; drop++)
+        {
+            Dropper.DropColorBall();
+        }
+        Assert.All(Balls(), ball =>
+        {
+            Assert.Equal(Get<Renderer>(ball.name + "Basket").material.color, ball.GetComponent<Renderer>().material.color);
+            Assert.Equal(10, ball.transform.position.y);
+            Assert.InRange(ball.transform.position.x, -3, 3);
+            Assert.Same(Dropper.Container, ball.transform.parent);
+        });
+        var fallen = Balls()[0];
         Assert.True(Dropper.Doors.GetBool("Open"));
         Wait(2.05f);
         Assert.False(Dropper.Doors.GetBool("Open"));
-        Assert.InRange(ball.transform.position.y, 0, 6);
+        Assert.InRange(fallen.transform.position.y, 0, 6);
     }
 
     [Fact]
@@ -289,7 +295,7 @@ public class JobTests
         Do("Scripts TurnOnBaseFan");
         Assert.True(Push(0, 3).y > 0);
         Assert.True(Push(2, 3).y < 0);
-        Assert.True(Push(0, 9).y < 0);
+        Assert.InRange(Push(0, 9).y, -0.35f, 0);
     }
 
     [Fact]
