@@ -112,10 +112,7 @@ public class GameNUIControl : MonoBehaviour {
             //Recover
             ScoreHolder.Score = 0;
 
-            // These calls pass fresh iterator objects rather than the running ones, so they do not
-            // stop the coroutines already started.
-            StopCoroutine(Tutorial());
-            StopCoroutine(Survival());
+            StopAllCoroutines();
             //Recover
             GetComponent<FanControl>().ResetFanPositions();
 

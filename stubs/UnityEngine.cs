@@ -160,9 +160,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine, false);
 
-        public void StopCoroutine(IEnumerator routine)
+        public void StopAllCoroutines()
         {
-            Engine.routines.ForEach(r => r.done |= r.owner == this && r.routine == routine);
+            Engine.routines.ForEach(r => r.done |= r.owner == this && !r.invoke);
         }
     }
 

@@ -378,7 +378,7 @@ public class JobTests
     }
 
     [Fact]
-    public void ReplayRestartsTheTutorial()
+    public void ReplayRestartsTheTutorialWithOneBallEachStep()
     {
         Do("Scripts PlayTutorial");
         Wait(3.05f);
@@ -392,6 +392,13 @@ public class JobTests
         Do("Scripts Replay");
         Assert.False(Shown("Score"));
         Assert.Equal("STARTING\nTUTORIAL", Text("ScoreUI"));
+        Wait(3.05f);
+        Do("Scripts F1On");
+        Do("Scripts F2On");
+        Do("Scripts F3On");
+        ball = Next(8.25f);
+        Catch(ball, ball.name + "Basket");
+        Assert.Equal("AllBall", Next(8.25f).name);
     }
 
     [Fact]
