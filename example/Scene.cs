@@ -113,7 +113,7 @@ public static class Scene
         Trigger(basket, 3, 3);
         basket.AddComponent<Animator>();
         basket.AddComponent<Renderer>().material.color = tint;
-        Make("CleanAnimation", basket, x, y).AddComponent<ParticleSystem>();
+        Make("CleanAnimation", basket, x, y).AddComponent<ParticleSystem>().startColor = tint;
     }
 
     static GameObject Fan(string name, float x, float y)
