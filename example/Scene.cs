@@ -7,6 +7,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scene
 {
+    static readonly Color Yellow = new Color(1, 0.9f, 0);
+    static readonly Color Green = new Color(0, 0.8f, 0);
+    static readonly Color Pink = new Color(1, 0.4f, 0.7f);
+
     public static void Build()
     {
         var mainMenu = Canvas("MainMenuCanvas", true);
@@ -21,14 +25,14 @@ public static class Scene
         var score = Canvas("Score", false);
         score.AddComponent<Animator>();
         Text("MessageText", Canvas("MessageBox", false));
-        Make("BackgroundMusic").AddComponent<AudioSource>();
+        var music = Make("BackgroundMusic").AddComponent<AudioSource>();
         Make("MainMenuSound").AddComponent<AudioSource>().clip = new AudioClip { name = "Main menu" };
         Make("GameOverSound").AddComponent<AudioSource>().clip = new AudioClip { name = "Game over" };
         Make("WrongBasketEmission", null, 0, -5).AddComponent<ParticleSystem>();
         Make("CollisionEmissions", null, 0, -5).AddComponent<ParticleSystem>();
-        Basket("Yellow", -7, 2, new Color(1, 0.9f, 0));
-        Basket("Green", -7, 6.5f, new Color(0, 0.8f, 0));
-        Basket("Pink", 7, 2, new Color(1, 0.4f, 0.7f));
+        Basket("Yellow", -7, 2, Yellow);
+        Basket("Green", -7, 6.5f, Green);
+        Basket("Pink", 7, 2, Pink);
         var floor = Make("Floor", null, 0, -1);
         floor.AddComponent<GameOverControl>();
         Trigger(floor, 200, 2);
@@ -40,9 +44,9 @@ public static class Scene
         var dropper = scripts.AddComponent<BallDropper>();
         dropper.Doors = Make("Doors", null, 0, 11).AddComponent<Animator>();
         dropper.Container = Make("Container").transform;
-        dropper.YellowBall = Ball("YellowBall", new Color(1, 0.9f, 0));
-        dropper.GreenBall = Ball("GreenBall", new Color(0, 0.8f, 0));
-        dropper.PinkBall = Ball("PinkBall", new Color(1, 0.4f, 0.7f));
+        dropper.YellowBall = Ball("YellowBall", Yellow);
+        dropper.GreenBall = Ball("GreenBall", Green);
+        dropper.PinkBall = Ball("PinkBall", Pink);
         dropper.AllBall = Ball("AllBall", new Color(1, 1, 1));
         dropper.CleaningBall = Ball("CleaningBall", new Color(0, 0.5f, 1));
         dropper.Y = 10;
@@ -72,7 +76,7 @@ public static class Scene
         force.BaseFanForce = 70;
         scripts.AddComponent<DifficultyControl>();
         var sound = scripts.AddComponent<SoundControl>();
-        sound.BackgroundMusicPlayer = GameObject.Find("BackgroundMusic").GetComponent<AudioSource>();
+        sound.BackgroundMusicPlayer = music;
         sound.BackgroundMusics = new AudioClip[4];
         for (var piece = 0; piece < 4; piece++)
         {
