@@ -58,6 +58,9 @@ public class GameNUIControl : MonoBehaviour {
 
     public void GoToMainMenu() {
         Time.timeScale = 1;
+        Pause = false;
+        GameRunning = false;
+        StopAllCoroutines();
         //Recover
         GetComponent<FanControl>().ResetFanPositions();
 
@@ -197,7 +200,7 @@ public class GameNUIControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Guided run: each step waits for a score of exactly 10, 20, then 30 (ScoreIncrement
+    /// Guided run: each step waits for a score of at least 10, 20, then 30 (ScoreIncrement
     /// multiples), with ScoreHolder enabled only while a ball is in play.
     /// </summary>
     IEnumerator Tutorial() {
@@ -231,6 +234,7 @@ public class GameNUIControl : MonoBehaviour {
         Info.text = "CHECK OUT THE FANS BY\nCLICK AND DRAGGING";
         GameObject.Find("UI").GetComponent<GraphicRaycaster>().enabled = true;
         GameRunning = true;
+        GameOver = false;
         // Polls every 0.1s instead of every frame.
         while (!F1 || !F2 || !F3) {
             yield return new WaitForSeconds(0.1f);
@@ -242,8 +246,7 @@ public class GameNUIControl : MonoBehaviour {
         yield return new WaitForSeconds(5);
         GetComponent<BallDropper>().Invoke("DropColorBall", 0.1f);
         SH.enabled = true;
-        // Uses != rather than <, so a score that jumps past the target never ends this wait.
-        while (ScoreHolder.Score != ScoreHolder.ScoreIncrement) {
+        while (ScoreHolder.Score < ScoreHolder.ScoreIncrement) {
             yield return new WaitForSeconds(0.1f);
         }
         SH.enabled = false;
@@ -254,7 +257,7 @@ public class GameNUIControl : MonoBehaviour {
         yield return new WaitForSeconds(5);
         GetComponent<BallDropper>().Invoke("DropAllBall", 0.1f);
         SH.enabled = true;
-        while (ScoreHolder.Score != 2 * ScoreHolder.ScoreIncrement) {
+        while (ScoreHolder.Score < 2 * ScoreHolder.ScoreIncrement) {
             yield return new WaitForSeconds(0.1f);
         }
         SH.enabled = false;
@@ -265,7 +268,7 @@ public class GameNUIControl : MonoBehaviour {
         yield return new WaitForSeconds(5);
         GetComponent<BallDropper>().Invoke("DropCleaningBall", 0.1f);
         SH.enabled = true;
-        while (ScoreHolder.Score != 3 * ScoreHolder.ScoreIncrement) {
+        while (ScoreHolder.Score < 3 * ScoreHolder.ScoreIncrement) {
             yield return new WaitForSeconds(0.1f);
         }
         SH.enabled = false;
@@ -296,6 +299,7 @@ public class GameNUIControl : MonoBehaviour {
 
         GameObject.Find("BackgroundMusic").GetComponent<AudioSource>().Play();
         GameRunning = true;
+        GameOver = false;
 
         //Recover
         ScoreHolder.Score = 0;

@@ -244,6 +244,27 @@ public class JobTests
         Assert.Equal(0, ScoreHolder.Score);
         Wait(0.02f);
         Assert.Empty(Balls("In Pink Basket"));
+        Do("Scripts PlayTutorial");
+        Wait(3.05f);
+        Do("Scripts F1On");
+        Do("Scripts F2On");
+        Do("Scripts F3On");
+        Wait(0.15f);
+        Do("Scripts PauseORPlay");
+        Do("Scripts GoToMainMenu");
+        Catch(Survival(), "PinkBasket");
+        Floor(Next(0.15f));
+        Wait(7);
+        Assert.Empty(Balls());
+        Assert.Equal("10", Text("ScoreUI"));
+        Do("Scripts Replay");
+        Floor(Next(1.7f));
+        Do("Scripts PauseORPlay");
+        Do("Scripts GoToMainMenu");
+        Wait(1.1f);
+        Assert.False(Shown("Score"));
+        Survival();
+        Assert.True(GameNUIControl.GameRunning);
     }
 
     [Fact]
@@ -351,6 +372,8 @@ public class JobTests
         Assert.Equal("AWESOME JOB\n20 SCORES!", Text("ScoreUI"));
         ball = Next(8.1f);
         Assert.Equal("CleaningBall", ball.name);
+        Dropper.DropAllBall();
+        Balls().Last().transform.position = GameObject.Find("PinkBasket").transform.position;
         Catch(ball, "YellowBasket");
         Wait(0.15f);
         Assert.Equal("AWESOME JOB\nYOU PASSED THE TUTORIAL!", Text("ScoreUI"));
