@@ -27,7 +27,7 @@ public class FanForce : MonoBehaviour
     /// Recomputed every frame because FanControl moves the fans; each side fan acts on a horizontal
     /// band of height 2 * EffectedY, the base fan on a vertical strip.
     /// </summary>
-    private void UpdateEffectedAread()
+    private void UpdateEffectedArea()
     {
         LMinY = LeftFan.transform.position.y - EffectedY;
         LMaxY = LeftFan.transform.position.y + EffectedY;
@@ -39,13 +39,13 @@ public class FanForce : MonoBehaviour
 
     void Start()
     {
-        UpdateEffectedAread();
+        UpdateEffectedArea();
     }
 
     void Update()
     {
         // Must run before the force checks so the bands follow this frame's fan positions.
-        UpdateEffectedAread();
+        UpdateEffectedArea();
         if (LeftFan.GetBool("Run"))
         {
             GameObject[] Balls = GameObject.FindGameObjectsWithTag(TrashTag);
