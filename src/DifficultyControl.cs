@@ -5,12 +5,12 @@ public class DifficultyControl : MonoBehaviour
 
     private void DifficultyChange()
     {
-        var BallsPosition = GameObject.FindGameObjectsWithTag("Trash");
-        foreach (var BallPosition in BallsPosition)
+        var Balls = GameObject.FindGameObjectsWithTag("Trash");
+        foreach (var Ball in Balls)
         {
             // Score / 50 is integer division, so weight rises in steps: score 120 gives 2 * -2.5 -
             // 2.5 = -7.5.
-            BallPosition.GetComponent<ConstantForce>().force = new Vector3(0, ScoreHolder.Score / 50 * -2.5f - 2.5f, 0);
+            Ball.GetComponent<ConstantForce>().force = new Vector3(0, ScoreHolder.Score / 50 * -2.5f - 2.5f, 0);
         }
         // Score 120 gives side force 45 and base force 90.
         GetComponent<FanForce>().SideFanForce = ScoreHolder.Score / 50 * 5 + 35;
