@@ -8,19 +8,19 @@ public class GameOverControl : MonoBehaviour {
     /// Moves the shared particle effect to the hit ball, tints it for coloured balls, destroys the
     /// ball, then after 1s puts the effect back and raises the game-over flag.
     /// </summary>
-    IEnumerator GameOver(Transform Pos) {
+    IEnumerator GameOver(Transform Ball) {
         ParticleSystem CollisionEmissions = GameObject.Find("CollisionEmissions").GetComponent<ParticleSystem>();
         // Saved so the shared emitter returns to its resting place afterwards.
         Vector3 TempPosition = CollisionEmissions.transform.position;
-        CollisionEmissions.transform.position = Pos.position;
+        CollisionEmissions.transform.position = Ball.position;
         // Only these names are read for a colour; other balls keep the previous tint.
-        if (Pos.name == "Yellow" || Pos.name == "Green" || Pos.name == "Pink") {
-            CollisionEmissions.startColor = Pos.GetComponent<Renderer>().material.color;
+        if (Ball.name == "Yellow" || Ball.name == "Green" || Ball.name == "Pink") {
+            CollisionEmissions.startColor = Ball.GetComponent<Renderer>().material.color;
         }
         CollisionEmissions.Play();
         GameObject.Find("GameOverSound").GetComponent<AudioSource>().Play();
 
-        Destroy(Pos.gameObject);
+        Destroy(Ball.gameObject);
 
         yield return new WaitForSeconds(1f);
         CollisionEmissions.Stop();
